@@ -1,0 +1,143 @@
+using System;
+using System.Linq;
+using System.Collections;
+using System.Collections.Generic;
+
+using UnityEngine;
+using UnityEngine.UI;
+
+using UnityPickers;
+
+public class GameplayMediator : MonoBehaviour
+{
+	public UIRoom uiRoom;
+	public UIRoomFurnitureInfo uiRoomFurnitureInfo;
+	public UIRoomTenant uiRoomTenant;
+	public RoomRunner roomRunner;
+	public AvatarPlayer avatarPlayer;
+	public UIDialogue uiDialogue;
+	public UISoundSetting uiSoundSetting;
+	public UIGallery uiGallery;
+	public UIRoomChangeSkin uiRoomChangeSkin;
+
+	ModelState state;
+
+	[AssetPicker("")]
+	public RoomInstance debugRoom;
+
+	RoomInstance targetRoom;
+	RoomInstance roomInstance;
+
+	public RoomInstance GameplayRoomInstance => roomInstance;
+
+	IEnumerator Start()
+	{
+		state = Model.State;
+		
+		targetRoom = FindObjectOfType<RoomInstance>();
+		// Gameplay runs on a new copy of the prefab from the scene's RoomInstance data, not on the
+		// placeholder itself.
+		roomInstance = Instantiate(targetRoom.data.prefab);
+
+		UITransition.TransitionFromScene();
+		
+		roomRunner.Setup(roomInstance, avatarPlayer);
+
+		uiRoom.onAttempInteractFurniture += InteractFurniture;
+
+		state.onFurnitureStateUpdated 		+= FurnitureUpdated;
+		state.onFurnitureFirstInteract		+= FurnitureFirstInteracted;
+		state.onRoomCompleted				+= RoomCompleted;
+		// Confession is started with Invoke after a delay, so it runs outside the level-up call
+		// that fired the event.
+		state.onRoomCompleteReady			+= (room) => {Invoke(nameof(ActivateConfession), Time.deltaTime);};
+
+		// Waits one frame before showing the tenant and dialogue.
+		yield return true;
+
+		uiRoomTenant.Show(roomInstance);
+
+		// The intro dialogue plays until the tutorial is complete; after that, banter and the
+		// one-time room intro play.
+		if(!state.TutorialComplete)
+		{
+			uiDialogue.PlayDialogue(roomInstance.data.introDialogue);
+		}
+		else
+		{
+			Banter();
+			StartCoroutine(CoIntroduce());
+		}
+	}
+
+	void Banter()
+	{
+		var roomData = roomInstance.data;
+		if(roomData.banterDialogues == null || roomData.banterDialogues.Count <= 0) return;
+
+		var dialogue = roomData.banterDialogues[UnityEngine.Random.Range(0, roomData.banterDialogues.Count)];
+
+		if(dialogue != null)
+		{
+			uiDialogue.PlayDialogue(dialogue);
+		}
+	}
+
+	IEnumerator CoIntroduce()
+	{
+		// The room intro plays only once, and is saved as seen after the dialogue ends.
+		if(roomInstance.state.introduced) yield break;
+
+		yield return uiDialogue.CoPlayDialogue(roomInstance.data.introDialogue);
+		Model.State.SetRoomIntroduced(roomInstance);
+	}
+
+	void FurnitureFirstInteracted(FurnitureState state)
+	{
+		var data = Model.Data.Furniture(state.code);
+		// The first interaction always plays the first tier's dialogue.
+		uiDialogue.PlayDialogue(data?.tiers[0].dialogue);
+	}
+
+	void FurnitureUpdated(FurnitureState state)
+	{
+		var data = Model.Data.Furniture(state.code);
+		uiDialogue.PlayDialogue(data?.tiers[state.tier]?.dialogue);
+	}
+
+	void ShowTenant()
+	{
+		uiRoomTenant.Show(roomInstance);
+	}
+
+	void ActivateConfession() => Model.State.ActivateRoomConfession(roomInstance);
+
+	void RoomCompleted(RoomState state)
+	{
+		// Ignores completions of rooms other than the one being played.
+		if(state != roomInstance.state) return;
+		var data = roomInstance.data.confessionDialogue;
+		uiDialogue.PlayDialogue(data);
+	}
+
+	void PlayLogDialogue(DialogueData dialogue)
+	{
+		StartCoroutine(CoPlayLogDialogue(dialogue));
+	}
+
+	IEnumerator CoPlayLogDialogue(DialogueData dialogue)
+	{
+		uiRoomTenant.Hide();
+		yield return uiDialogue.CoPlayDialogue(dialogue);
+		uiRoomTenant.Show(null);
+	}
+
+	void InteractFurniture()
+	{
+		// Taps are ignored while the avatar is wandering.
+		if(this.roomRunner.Wandering) return;
+		state.ActiveFurniture(roomRunner.CurrentFurniture);
+		roomRunner.BoostMovement();
+		roomRunner.ConfirmInteractCurrentFurniture();
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class RoomProgress : MonoBehaviour
+{
+	void Start()
+	{
+		
+	}
+
+	void Update()
+	{
+		
+	}
+}
