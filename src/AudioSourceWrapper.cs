@@ -89,7 +89,7 @@ public class AudioSourceWrapper : MonoBehaviour
 		UpdateVolume(Model.State.Volume);
 		// Setting the volume directly cancels any tween, so the tween cannot overwrite the new
 		// value.
-		StopCoroutine("CoTweenVolume");
+		if(tween != null) StopCoroutine(tween);
 	}
 
 	public void Play()
@@ -105,10 +105,12 @@ public class AudioSourceWrapper : MonoBehaviour
 		Source.Stop();
 	}
 
+	Coroutine tween;
+
 	public void TweenVolume(float volume, float duration = 1f)
 	{
-		StopCoroutine("CoTweenVolume");
-		StartCoroutine(CoTweenVolume(volume, duration));
+		if(tween != null) StopCoroutine(tween);
+		tween = StartCoroutine(CoTweenVolume(volume, duration));
 	}
 
 	IEnumerator CoTweenVolume(float target_volume, float duration)
@@ -117,7 +119,7 @@ public class AudioSourceWrapper : MonoBehaviour
 		// stopped.
 		var from_volume = this.Volume;
 		var current_volume = from_volume;
-		for(var t = 0f; t < duration; t += Time.deltaTime / duration)
+		for(var t = 0f; t < 1f; t += Time.deltaTime / duration)
 		{
 			current_volume = Mathf.Lerp(from_volume, target_volume, t);
 			volume = Mathf.Clamp01(current_volume);

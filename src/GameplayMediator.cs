@@ -34,18 +34,24 @@ public class GameplayMediator : MonoBehaviour
 	{
 		state = Model.State;
 		
-		targetRoom = FindObjectOfType<RoomInstance>();
-		// Gameplay runs on a new copy of the prefab from the scene's RoomInstance data, not on the
-		// placeholder itself.
-		roomInstance = Instantiate(targetRoom.data.prefab);
+		// Gameplay runs on the copy that RoomRunner makes of the room chosen in the main menu.
+		roomInstance = roomRunner.SetupRoom(Model.Session.currentRoom.instance);
 
 		UITransition.TransitionFromScene();
-		
-		roomRunner.Setup(roomInstance, avatarPlayer);
 
-		uiRoom.onAttempInteractFurniture += InteractFurniture;
+		uiRoom.SetupRoomInstance(roomInstance);
+		uiRoom.onTap += InteractFurniture;
+		uiRoom.onFurnitureSelected += uiRoomFurnitureInfo.Show;
+		uiRoom.onQuit += () => Model.Scene.sceneMainmenu.Transition();
+		uiRoom.onLog += ShowTenant;
+		uiRoom.onBanter += Banter;
+		uiRoom.onConfirmLove += ActivateConfession;
+		uiRoom.onSettings += uiSoundSetting.Show;
+		uiRoomTenant.onPlayDialogue += PlayLogDialogue;
+		uiRoomTenant.onOpenGallery += uiGallery.Show;
+		uiRoomTenant.onChangeSkin += uiRoomChangeSkin.Show;
 
-		state.onFurnitureStateUpdated 		+= FurnitureUpdated;
+		state.onFurnitureStateLevelup 		+= FurnitureUpdated;
 		state.onFurnitureFirstInteract		+= FurnitureFirstInteracted;
 		state.onRoomCompleted				+= RoomCompleted;
 		// Confession is started with Invoke after a delay, so it runs outside the level-up call
@@ -57,15 +63,15 @@ public class GameplayMediator : MonoBehaviour
 
 		uiRoomTenant.Show(roomInstance);
 
-		// The intro dialogue plays until the tutorial is complete; after that, banter and the
-		// one-time room intro play.
+		// The intro dialogue plays until the tutorial is complete; after that, the one-time room
+		// intro plays, and banter once the room has been introduced.
 		if(!state.TutorialComplete)
 		{
 			uiDialogue.PlayDialogue(roomInstance.data.introDialogue);
 		}
 		else
 		{
-			Banter();
+			if(roomInstance.state.introduced) Banter();
 			StartCoroutine(CoIntroduce());
 		}
 	}

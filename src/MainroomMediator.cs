@@ -47,14 +47,16 @@ public class MainroomMediator : MonoBehaviour {
 
 			if (this.debugRoom == null)
 				this.debugRoom = (RoomInstance) Resources.FindObjectsOfTypeAll(typeof(RoomInstance))
-					.FirstOrDefault(instance => ((RoomInstance) instance).data.character.code == "chr_brit");
+					.FirstOrDefault(instance => ((RoomInstance) instance).data.character.name == "chr_brit");
 
 			this.targetRoom = this.debugRoom;
 
 			#endregion
 		}
 
-		this.uiRoomTenant.onSelectFurniture += PlayLogDialogue;
+		this.uiRoomTenant.onPlayDialogue += PlayLogDialogue;
+		this.uiRoomTenant.onOpenGallery += this.uiGallery.Show;
+		this.uiRoomTenant.onChangeSkin += this.uiRoomChangeSkin.Show;
 
 		this.state = Model.State;
 
@@ -73,85 +75,45 @@ public class MainroomMediator : MonoBehaviour {
 		}
 
 		this.uiDialogue.Hide();
-		this.uiRoom.Bind(this.roomInstance);
+		this.uiRoom.SetupRoomInstance(this.roomInstance);
 
-		foreach (var instance in this.roomInstance.FurnitureInstances) {
-			instance.onFirstInteracted += FurnitureFirstInteracted;
-			instance.onUpdated += FurnitureUpdated;
-		}
+		this.uiRoom.onTap += InteractTutorialFurniture;
+		this.uiRoom.onFurnitureSelected += this.uiRoomFurnitureInfo.Show;
+		this.uiRoom.onQuit += () => Model.Scene.sceneMainmenu.Transition();
+		this.uiRoom.onLog += () => this.uiRoomTenant.Show(this.roomInstance);
+		this.uiRoom.onConfirmLove += () => Model.State.ActivateRoomConfession(this.roomInstance);
+		this.uiRoom.onSettings += this.uiSoundSetting.Show;
 
-		// OrderBy on a bool puts furniture with excludeFromNodePath false first, so focus lands on
-		// pathable furniture when there is any.
-		var curatedFurnitures = this.roomInstance.FurnitureInstances.OrderBy(furniture => furniture.data.excludeFromNodePath);
-		var furnitureInstance = curatedFurnitures.FirstOrDefault();
-		if (furnitureInstance != null)
-			this.uiRoom.Focus(furnitureInstance, false);
-
-		uiRoom.uiRoomFurnituresList.Hide();
+		this.state.onFurnitureFirstInteract += FurnitureFirstInteracted;
+		this.state.onFurnitureStateLevelup += FurnitureUpdated;
+		this.state.onRoomCompleteReady += OnRoomCompleteReady;
+		this.state.onRoomCompleted += OnRoomCompleted;
+		this.state.onRoomCompleted += RoomCompleted;
 
 		// Copies saved volumes into the sliders before any dialogue plays.
-		if (this.state.volume != null) {
-			uiSoundSetting.bgmSlider.value = this.state.volume.bgm;
-			uiSoundSetting.sfxSlider.value = this.state.volume.sfx;
-			uiSoundSetting.voicesSlider.value = this.state.volume.voices;
-			uiSoundSetting.muteMasterToggle.isOn = this.state.volume.muted;
-		}
-
-		// The game code runs only from the second visit onward; the first visit just records the
-		// flag and saves.
-		if (this.state.TutorialCompleteFarm) {
-			yield return this.state.gameCode.StartGamecode();
-		} else {
-			this.state.TutorialCompleteFarm = true;
-			Model.State.SaveToFile();
-		}
-
-		// Locks the room UI and flags InBattle while the intro cinematic object exists; both are
-		// restored once it destroys itself.
-		if (this.roomInstance.data.introCinematic) {
-			//disable UI
-			CanvasGroup parentCanvasGroup = uiRoom.GetComponent<CanvasGroup>();
-			parentCanvasGroup.interactable = false;
-			parentCanvasGroup.blocksRaycasts = false;
-			Model.State.InBattle = true;
-			GameObject introObject = GameObject.Instantiate(this.roomInstance.data.introCinematic);
-			yield return new WaitUntil(() => introObject == null);
-			parentCanvasGroup.interactable = true;
-			parentCanvasGroup.blocksRaycasts = true;
-			Model.State.InBattle = false;
+		if (this.state.Volume != null) {
+			uiSoundSetting.sliderBGM.value = this.state.Volume.bgm;
+			uiSoundSetting.sliderSFX.value = this.state.Volume.sfx;
+			uiSoundSetting.sliderVoices.value = this.state.Volume.voices;
 		}
 			
 		yield return this.CoIntroduce();
 
 		uiRoom.groupFurnitureMarkers.SetActive(true);
 		uiRoomTenant.Show(roomInstance);
-
-		// Tutorial steps 7 and 8 each play the next tutorial dialogue and advance the counter by
-		// one.
-		if (this.state.ProgressTutorial == 7) {
-			yield return uiDialogue.CoPlayDialogue(Model.Data.GetTutorial(8).dialogue);
-
-			// Find returns null if the room has no "fnt_blackboard_invest", and the next line
-			// would then throw.
-			var furniture = this.roomInstance.FurnitureInstances.Find(instance => instance.data.code == "fnt_blackboard_invest");
-			// A start/stop pass with no wait, followed by applying the saved furniture state.
-			furniture.StartInteraction(false);
-			furniture.StopInteraction();
-
-			furniture.SetFurnitureState(this.state.Furniture(furniture.data.code));
-			this.state.ProgressTutorial = 8;
-		}
-		else if (this.state.ProgressTutorial == 8) {
-			yield return uiDialogue.CoPlayDialogue(Model.Data.GetTutorial(9).dialogue);
-			this.state.ProgressTutorial = 9;
-		}
 		
-		// Pending completion is handled after intro and tutorial dialogues, so the confession
-		// dialogue plays last.
-		if (this.state.CurrentRoomCompletePending(this.roomInstance.state) == true) {
-			Model.State.ProgressQuest ("ent_myroom", "quest_completeroom", this.roomInstance.data.confessionDialogue.code);
-			this.RoomCompleted(this.roomInstance.state);
+		// Pending completion is handled after the intro dialogue, so the confession dialogue plays
+		// last.
+		if (this.roomInstance.state.completeReady && !this.roomInstance.state.completed) {
+			Model.State.ActivateRoomConfession(this.roomInstance);
 		}
+	}
+
+	/// <summary>
+	/// This scene only ever shows the player's own room.
+	/// </summary>
+	RoomInstance GetRoom () {
+		return Model.State.MainPlayerRoom.instance;
 	}
 
 	IEnumerator CoIntroduce () {

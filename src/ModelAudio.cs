@@ -57,10 +57,12 @@ public class ModelAudio : MonoBehaviour
 		sourceBGM.TweenVolume(v ? 0.2f : 1f, 0.6f);
 	}
 
-	public void PlayBGM()
+	public void PlayBGM() => PlayBGM(clipBGM);
+
+	public void PlayBGM(AudioClip clip)
 	{
 		sourceBGM.gameObject.SetActive(true);
-		sourceBGM.Source.clip = clipBGM;
+		sourceBGM.Source.clip = clip;
 		sourceBGM.Play();
 	}
 }

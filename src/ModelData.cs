@@ -9,6 +9,7 @@ public class ModelData : MonoBehaviour, ISerializationCallbackReceiver
 	public List<FurnitureData> furnitures;
 	public List<CharacterData> characters;
 	public List<CollectibleData> collectibles;
+	public List<GumroadData> gumroadProducts;
 
 	private Dictionary<string, RoomData> mapRooms;
 	private Dictionary<string, FurnitureData> mapFurnitures;

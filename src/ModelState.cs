@@ -412,6 +412,12 @@ public class ModelState : MonoBehaviour
 
 	public void EnableGumroadProduct(string productCode)
 	{
+		var product = Model.Data.gumroadProducts.Find(p => p.productCode == productCode);
+		if(product == null) return;
+		// The code is saved, so CollectUnlockedContents unlocks the characters again on the next start.
+		if(!playerState.enabledProducts.Contains(productCode)) playerState.enabledProducts.Add(productCode);
+		unlockedCharacters.UnionWith(product.unlockCharacterList);
+		SaveToFile();
 	}
 
 	public void UnlockContent(CollectibleData data)
@@ -446,6 +452,11 @@ public class ModelState : MonoBehaviour
 			if(!collectible.unlockCharacter) continue;
 			unlockedCharacters.Add(collectible.targetCharacter);
 		}
+
+		foreach(var product in Model.Data.gumroadProducts)
+		{
+			if(playerState.enabledProducts.Contains(product.productCode)) unlockedCharacters.UnionWith(product.unlockCharacterList);
+		}
 	}
 
 	public void GachaCollectible()
@@ -455,9 +466,6 @@ public class ModelState : MonoBehaviour
 
 		var gachaCost = Model.Rule.gachaCost;
 		if(gachaCost > playerState.hearts) return;
-
-		playerState.hearts -= gachaCost;
-		onPlayerHeartSpent?.Invoke(gachaCost);
 
 		var availables = new List<CollectibleData>();
 		foreach(var data in Model.Data.collectibles)
@@ -490,9 +498,11 @@ public class ModelState : MonoBehaviour
 				availables.Add(data);
 		}
 
-		// The cost is already paid at this point, so an empty pool keeps the hearts without
-		// unlocking anything.
+		// An empty pool costs nothing.
 		if(availables.Count <= 0) return;
+
+		playerState.hearts -= gachaCost;
+		onPlayerHeartSpent?.Invoke(gachaCost);
 
 		var collectible = availables[UnityEngine.Random.Range(0, availables.Count)];
 		UnlockContent(collectible);

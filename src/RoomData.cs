@@ -14,4 +14,5 @@ public class RoomData : ScriptableObject
 	public DialogueData introDialogue;
 	public DialogueData confessionDialogue;
 	public List<DialogueData> banterDialogues;
+	public AudioClip bgm;
 }

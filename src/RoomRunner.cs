@@ -56,7 +56,7 @@ public class RoomRunner : MonoBehaviour {
 
 		avatarPlayer.transform.localPosition = Vector3.zero;
 
-		StartCoroutine(CoRunning());
+		StartCoroutine("CoRunning");
 
 		return this.roomInstance;
 	}
@@ -86,7 +86,7 @@ public class RoomRunner : MonoBehaviour {
 		if (this.currentFurniture != null) return;
 		// Stops a running boost so the 4 s timer restarts rather than stacking.
 		StopCoroutine("CoBoostMovement");
-		StartCoroutine(CoBoostMovement());
+		StartCoroutine("CoBoostMovement");
 	}
 
 	IEnumerator CoBoostMovement () {

@@ -35,6 +35,7 @@ public class PlayerState {
 	public List<FurnitureState> furnitureStates = new List<FurnitureState>();
 	public List<CharacterState> characterStates = new List<CharacterState>();
 	public List<string> unlockedCollectible = new List<string>();
+	public List<string> enabledProducts = new List<string>();
 	public PlayerState.Volume volume = new PlayerState.Volume();
 
 	/// <summary>
@@ -68,6 +69,7 @@ public class PlayerState {
 			this.mapCharacterState = new Dictionary<string, CharacterState>();
 
 		this.unlockedCollectible = this.unlockedCollectible ?? new List<string>();
+		this.enabledProducts = this.enabledProducts ?? new List<string>();
 	}
 
 	/// <summary>

@@ -20,7 +20,7 @@ public class UIButtonSound : MonoBehaviour
             button.onClick.AddListener(Selected);
         }
         // The overlay is built only when a disabled-click sound is set.
-        if(nonInteractableType != ModelAudio.Preset.Type.Invalid){
+        if(nonInteractableType != ModelAudio.Preset.Type.NONE){
             CreateOverlayButton();
         }
     }

@@ -71,7 +71,7 @@ public class UIDialogue : MonoBehaviour
         Model.Audio.SetBGMMuffled(true);
     }
 
-    void Hide()
+    public void Hide()
     {
         animator.SetTrigger("hide");
         Model.Audio.SetBGMMuffled(false);
@@ -197,9 +197,7 @@ public class UIDialogue : MonoBehaviour
 
     public void PlayDialogue(DialogueData data)
     {
-        // Null or empty data returns here without calling onDialogueComplete, so the empty branch
-        // below is never reached.
-        if (data == null || data.Empty)
+        if (data == null)
         {
             return;
         }
@@ -687,10 +685,9 @@ public class UIDialogue : MonoBehaviour
 
     void PlaySoundBg(AudioClip value)
     {
-        // Stopping by name has no effect on coroutines started from an IEnumerator, so an earlier
-        // fade-in may keep running.
+        // Stops an earlier fade-in by name, so it cannot keep running.
         StopCoroutine("CoPlaySoundBg");
-        StartCoroutine(CoPlaySoundBg(value));
+        StartCoroutine("CoPlaySoundBg", value);
     }
 
     IEnumerator CoPlaySoundBg(AudioClip value)

@@ -45,7 +45,7 @@ public class UIRoomChangeSkin : MonoBehaviour
         this.characterData = data;
 
         // setup reference
-        selectedSkin = Model.State.GetCharacterCurrentSkin(data);
+        currentSkin = selectedSkin = Model.State.GetCharacterCurrentSkin(data);
 
         // setup button instances
         baseChangeSkinButton.ReInstantiate(data.skins);
@@ -94,7 +94,7 @@ public class UIRoomChangeSkin : MonoBehaviour
 
     public void ActionSelectCurrentSkin()
     {
-        // If no skin was previewed since opening, currentSkin may be null here.
+        // With no preview since opening, currentSkin is still the saved skin.
         selectedSkin = currentSkin;
         foreach(UIRoomChangeSkinButton instance in baseChangeSkinButton.Instances)
         {

@@ -34,7 +34,7 @@ public class UISelectSkin : MonoBehaviour
 
     void OnSkinSelected(CharacterDataSkin skin){
         currentSkin = skin;
-        foreach(var instance in baseEntry.Instances){
+        foreach(UISelectSkinEntry instance in baseEntry.Instances){
             instance.SetSelected(instance.InstanceData == skin);
         }
         // A skin without a full name shows the character's name.

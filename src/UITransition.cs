@@ -19,6 +19,17 @@ public class UITransition : MonoBehaviour {
         transition.MakeTransition(scene);
     }
 
+    /// <summary>
+    /// The new scene's transition fades in; with none in the scene, nothing happens.
+    /// </summary>
+    public static void TransitionFromScene(){
+        var transition = FindObjectOfType<UITransition>();
+        if(transition == null){
+            return;
+        }
+        transition.anim.Play("FadeIn");
+    }
+
     void MakeTransition(SerializedSceneAsset scene){
         StartCoroutine(CoMakeTransition(scene));
     }

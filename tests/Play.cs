@@ -1,0 +1,62 @@
+// Test helper: starts the game as the host does, in a fresh save folder, and drives it with the
+// host's own commands.
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public sealed class Play : IDisposable
+{
+    public readonly string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    public Content content;
+
+    /// <param name="saved">Prepares the save before the start, as an earlier session would have left it.</param>
+    public Play(string scene = Scenes.Preload, Action<PlayerState> saved = null)
+    {
+        if (saved != null)
+        {
+            Directory.CreateDirectory(dir);
+            Application.persistentDataPath = dir;
+            var state = new PlayerState { hearts = 500, stamina = 125 };
+            state.Remap();
+            saved(state);
+            FileSerializer.SerializeToFile("save.sav", state);
+        }
+        content = Game.Start(dir, scene);
+    }
+
+    /// <summary>A save whose tutorial (the main room) is completed.</summary>
+    public static void Tutored(PlayerState state) => state.Room("room_mc").completed = true;
+
+    public static T Get<T>(int index = 0) => Engine.Live<T>().ElementAt(index);
+    public static int Count<T>() => Engine.Live<T>().Count();
+
+    public void Do(params string[] commands)
+    {
+        foreach (var command in commands) Commands.Run(command);
+    }
+
+    public void Wait(float seconds) => Engine.Run(seconds);
+
+    /// <summary>Confirms dialogue lines until the dialogue has closed.</summary>
+    public void ReadDialogue(int choice = 0)
+    {
+        for (int i = 0; i < 40 && Count<UIDialogue>() > 0; i++)
+        {
+            if (Count<UIDialogueChoiceEntry>() > 0) Do($"call UIDialogueChoiceEntry#{choice} ActionSelect");
+            else Do("call UIDialogue FunctionConfirmNext");
+            Wait(1f);
+        }
+        Assert.Equal(0, Count<UIDialogue>());
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(dir, true);
+        Assert.Empty(Engine.Errors);
+    }
+}
