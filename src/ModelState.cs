@@ -480,7 +480,7 @@ public class ModelState : MonoBehaviour
 			}
 
 			// Other collectibles enter the pool only once their character is unlocked.
-			if(!this.unlockedCharacters.Contains(data.targetCharacter)) continue;
+			if(!CharacterUnlocked(data.targetCharacter)) continue;
 
 			// Weighted pool: rarity 2 or below gets 3 entries, 3 or 4 gets 2, higher gets 1.
 			if(data.rarity <= 2) 

@@ -29,6 +29,9 @@ public sealed class Play : IDisposable
         content = Game.Start(dir, scene);
     }
 
+    /// <summary>Starts again on the same save folder, as the player's next session.</summary>
+    public void Restart(string scene = Scenes.Preload) => content = Game.Start(dir, scene);
+
     /// <summary>A save whose tutorial (the main room) is completed.</summary>
     public static void Tutored(PlayerState state) => state.Room("room_mc").completed = true;
 
@@ -42,16 +45,21 @@ public sealed class Play : IDisposable
 
     public void Wait(float seconds) => Engine.Run(seconds);
 
-    /// <summary>Confirms dialogue lines until the dialogue has closed.</summary>
-    public void ReadDialogue(int choice = 0)
+    /// <summary>Confirms dialogue lines until the dialogue has closed; returns the lines shown.</summary>
+    public System.Collections.Generic.List<string> ReadDialogue(int choice = 0)
     {
+        var lines = new System.Collections.Generic.List<string>();
         for (int i = 0; i < 40 && Count<UIDialogue>() > 0; i++)
         {
+            var line = Get<UIDialogue>().textDialogue.text;
+            if (lines.Count > 0 && line.StartsWith(lines[^1])) lines[^1] = line;
+            else if (line != "") lines.Add(line);
             if (Count<UIDialogueChoiceEntry>() > 0) Do($"call UIDialogueChoiceEntry#{choice} ActionSelect");
             else Do("call UIDialogue FunctionConfirmNext");
             Wait(1f);
         }
         Assert.Equal(0, Count<UIDialogue>());
+        return lines;
     }
 
     public void Dispose()
