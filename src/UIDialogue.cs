@@ -852,7 +852,7 @@ public class UIDialogue : MonoBehaviour
         next = false;
         pending = true;
 
-        while (!next)
+        while (!next && !skipped)
         {
             yield return true;
         }
