@@ -45,6 +45,24 @@ public sealed class Play : IDisposable
 
     public void Wait(float seconds) => Engine.Run(seconds);
 
+    /// <summary>Runs frames until the condition holds, failing after the given simulated time.</summary>
+    public void WaitFor(Func<bool> condition, float seconds = 30f)
+    {
+        for (float t = 0; !condition(); t += Engine.Step)
+        {
+            Assert.True(t < seconds, "timed out");
+            Engine.Frame();
+        }
+    }
+
+    /// <summary>From the main menu, enters the room of the Nth entry.</summary>
+    public void EnterRoom(int entry)
+    {
+        Wait(1.5f);
+        Do($"call UIRoomEntry#{entry} FunctionEnter");
+        Wait(1.5f);
+    }
+
     /// <summary>Confirms dialogue lines until the dialogue has closed; returns the lines shown.</summary>
     public System.Collections.Generic.List<string> ReadDialogue(int choice = 0)
     {
