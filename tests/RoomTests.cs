@@ -247,4 +247,35 @@ public class RoomTests
         Assert.Null(room.CalculatePath(n[0], n[4]));
         Assert.Equal(new[] { n[3] }, room.CalculatePath(n[0], n[3]));
     }
+
+    [Fact]
+    public void AConfirmedInteractionLastsLonger_ASecondBoostRestartsTheBoost()
+    {
+        using var play = new Play(Scenes.Mainmenu, Saved(s => s.Room("room_anna").introduced = true));
+        play.EnterRoom(1);
+        var runner = Play.Get<RoomRunner>();
+        runner.settings.speed = 0.1f;
+        play.ReadDialogue();
+        float Interaction(bool tap)
+        {
+            play.WaitFor(() => runner.CurrentFurniture != null, 60f);
+            if (tap) play.Do("call UIRoom OnTap");
+            var start = Time.time;
+            play.WaitFor(() => runner.CurrentFurniture == null);
+            return Time.time - start;
+        }
+        Assert.InRange(Interaction(false), 2.9f, 3.1f);
+        Assert.InRange(Interaction(true), 19.9f, 20.1f);
+
+        play.Wait(0.5f);
+        var emote = runner.avatarPlayer.emote;
+        play.Do("call UIRoom OnTap");
+        Assert.True(emote.Sweat);
+        play.Wait(2f);
+        play.Do("call UIRoom OnTap");
+        play.Wait(2.5f);
+        Assert.True(emote.Sweat);
+        play.Wait(2f);
+        Assert.False(emote.Sweat);
+    }
 }
