@@ -35,9 +35,9 @@ public class SoundTests
         play.Wait(1f);
         var bgm = Model.Audio.sourceBGM;
         Model.Audio.SetBGMMuffled(true);
-        play.Wait(0.3f);
-        Assert.InRange(bgm.Volume, 0.25f, 0.95f);
-        play.Wait(0.35f);
+        play.Wait(0.45f);
+        Assert.InRange(bgm.Volume, 0.3f, 0.5f);
+        play.Wait(0.2f);
         Assert.Equal(0.2f, bgm.Volume);
         Assert.Equal(0.1f, bgm.Source.volume, 4);
         Model.Audio.SetBGMMuffled(false);
