@@ -32,7 +32,7 @@ namespace Host
             return go.AddComponent<T>();
         }
 
-        /// <summary>Gives unset UI fields (and lists of them, of listSize) children, and unset plain lists and classes empty values.</summary>
+        /// <summary>Gives unset UI fields (and lists of them, of listSize) children of their own.</summary>
         public static T Fill<T>(T behaviour, int listSize = 3) where T : Component
         {
             for (var type = behaviour.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
@@ -49,9 +49,6 @@ namespace Host
                         Array.Copy(items, array, items.Length);
                         f.SetValue(behaviour, t.IsArray ? array : Activator.CreateInstance(t, array));
                     }
-                    else if (element != null) f.SetValue(behaviour, Activator.CreateInstance(t));
-                    else if (t.IsClass && !t.IsAbstract && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && !typeof(UnityEngine.Object).IsAssignableFrom(t) && t != typeof(string))
-                        f.SetValue(behaviour, Activator.CreateInstance(t));
                 }
             return behaviour;
         }

@@ -9,6 +9,15 @@ public class RoomTests
 {
     static Action<PlayerState> Saved(Action<PlayerState> more) => s => { Play.Tutored(s); more(s); };
 
+    /// <summary>Enters Anna's room, already introduced, and reads its banter.</summary>
+    static Play InAnnasRoom(Action<PlayerState> more)
+    {
+        var play = new Play(Scenes.Mainmenu, Saved(s => { s.Room("room_anna").introduced = true; more(s); }));
+        play.EnterRoom(1);
+        play.ReadDialogue();
+        return play;
+    }
+
     static void Furniture(PlayerState s, string code, int tier, int exp, float rate)
     {
         var f = s.Furniture(code);
@@ -84,9 +93,7 @@ public class RoomTests
     [Fact]
     public void MarkersAndTheInfoPanelShowEachFurniture_ALevelUpSpendsHeartsAndPlaysTheTiersDialogue()
     {
-        using var play = new Play(Scenes.Mainmenu, Saved(s => { s.Room("room_anna").introduced = true; Furniture(s, "fnt_sofa", 0, 10, 1f); Furniture(s, "fnt_lamp", 0, 5, 0.5f); }));
-        play.EnterRoom(1);
-        play.ReadDialogue();
+        using var play = InAnnasRoom(s => { Furniture(s, "fnt_sofa", 0, 10, 1f); Furniture(s, "fnt_lamp", 0, 5, 0.5f); });
         Assert.Equal(2, Play.Count<UIRoomFurnitureMarker>());
         var (sofa, lamp) = (Play.Get<UIRoomFurnitureMarker>(0), Play.Get<UIRoomFurnitureMarker>(1));
         Assert.Equal(("Sofa", "Lamp", 0.5f), (sofa.textName.text, lamp.textName.text, lamp.fillExp.fillAmount));
@@ -94,7 +101,7 @@ public class RoomTests
 
         play.Do("call UIRoomFurnitureMarker#1 OnSelected");
         var info = Play.Get<UIRoomFurnitureInfo>();
-        Assert.NotNull(((RawImage)info.sampler.GetComponent(typeof(RawImage))).texture);
+        Assert.NotNull(info.sampler.GetComponent<RawImage>().texture);
         Assert.Equal(("Lamp", "Lamp, level 1.", "50%"), (info.textName.text, info.textDescription.text, info.textExpPercent.text));
         Assert.Equal(1, info.markerStars.Count(s => s.activeSelf));
         Assert.False(info.groupUpgrade.activeSelf);
@@ -113,8 +120,7 @@ public class RoomTests
     [Fact]
     public void LevelUpsNeedFullExpAndHearts_TheLastTierNeverLevels_ARoomCompletesOnceWhenAllIsAtTheLastTier()
     {
-        using var play = new Play(Scenes.Mainmenu, Saved(s => { s.hearts = 15; s.Room("room_anna").introduced = true; Furniture(s, "fnt_sofa", 1, 20, 1f); Furniture(s, "fnt_lamp", 2, 30, 1f); }));
-        play.EnterRoom(1);
+        using var play = InAnnasRoom(s => { s.hearts = 15; Furniture(s, "fnt_sofa", 1, 20, 1f); Furniture(s, "fnt_lamp", 2, 30, 1f); });
         var room = Play.Get<RoomRunner>().roomInstance;
         var (sofa, lamp) = (room.FurnitureInstances.First(), room.FurnitureInstances.Last());
         int ready = 0, completed = 0;
@@ -143,9 +149,7 @@ public class RoomTests
     [Fact]
     public void ARoomWithAllFurnitureAtTheLastTierConfessesAndIsMarkedInTheMenu()
     {
-        using var play = new Play(Scenes.Mainmenu, Saved(s => { s.Room("room_anna").introduced = true; Furniture(s, "fnt_sofa", 2, 0, 0f); Furniture(s, "fnt_lamp", 1, 20, 1f); }));
-        play.EnterRoom(1);
-        play.ReadDialogue();
+        using var play = InAnnasRoom(s => { Furniture(s, "fnt_sofa", 2, 0, 0f); Furniture(s, "fnt_lamp", 1, 20, 1f); });
         play.Do("call UIRoomFurnitureMarker#1 OnSelected", "call UIRoomFurnitureInfo ConfirmUpgrade");
         Assert.True(Play.Get<UIRoom>().btnLove.gameObject.activeSelf);
         play.Wait(0.5f);
@@ -159,9 +163,7 @@ public class RoomTests
     [Fact]
     public void TheTenantPanelShowsTheProfile_LogsOpenUpToTheTierReached_TheConfessionReplaysOnceCompleted()
     {
-        using var play = new Play(Scenes.Mainmenu, Saved(s => { var r = s.Room("room_anna"); r.introduced = r.completed = true; Furniture(s, "fnt_sofa", 1, 0, 0f); }));
-        play.EnterRoom(1);
-        play.ReadDialogue();
+        using var play = InAnnasRoom(s => { s.Room("room_anna").completed = true; Furniture(s, "fnt_sofa", 1, 0, 0f); });
         play.Do("call UIRoom OnLog");
         var tenant = Play.Get<UIRoomTenant>();
         Assert.Equal(("skin_anna_casual_chibi", "Anna", "About Anna.\n\nThe Anna look.", "Art: placeholder"),
@@ -183,9 +185,7 @@ public class RoomTests
     [Fact]
     public void ASkinIsPreviewedApartFromTheSavedChoice_SelectingSavesItAndChangesAvatarAndProfile()
     {
-        using var play = new Play(Scenes.Mainmenu, Saved(s => s.Room("room_anna").introduced = true));
-        play.EnterRoom(1);
-        play.ReadDialogue();
+        using var play = InAnnasRoom(s => { });
         play.Do("call UIRoom OnLog", "call UIRoomTenant ActionChangeSkin");
         var panel = Play.Get<UIRoomChangeSkin>();
         Assert.Equal(2, Play.Count<UIRoomChangeSkinButton>());
@@ -208,9 +208,7 @@ public class RoomTests
     [Fact]
     public void TheGalleryListsTheCharactersIllustrations_LockedOnesHiddenAndNotViewable()
     {
-        using var play = new Play(Scenes.Mainmenu, Saved(s => { s.Room("room_anna").introduced = true; s.unlockedCollectible.Add("col_anna_cafe"); }));
-        play.EnterRoom(1);
-        play.ReadDialogue();
+        using var play = InAnnasRoom(s => s.unlockedCollectible.Add("col_anna_cafe"));
         play.Do("call UIRoom OnLog", "call UIRoomTenant ActionOpenGallery");
         var gallery = Play.Get<UIGallery>();
         Assert.Equal("Anna's gallery", gallery.previewName.text);
@@ -251,11 +249,9 @@ public class RoomTests
     [Fact]
     public void AConfirmedInteractionLastsLonger_ASecondBoostRestartsTheBoost()
     {
-        using var play = new Play(Scenes.Mainmenu, Saved(s => s.Room("room_anna").introduced = true));
-        play.EnterRoom(1);
+        using var play = InAnnasRoom(s => { });
         var runner = Play.Get<RoomRunner>();
         runner.settings.speed = 0.1f;
-        play.ReadDialogue();
         float Interaction(bool tap)
         {
             play.WaitFor(() => runner.CurrentFurniture != null, 60f);

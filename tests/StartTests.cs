@@ -118,7 +118,7 @@ public class StartTests
         using (var play = new Play(saved: s => { }))
         {
             File.WriteAllText(Path.Combine(play.dir, "save.sav"), "not a save");
-            Game.Start(play.dir);
+            play.Restart();
             Assert.Equal(500, Model.State.PlayerHeartCount);
             Assert.False(Model.State.TutorialComplete);
         }

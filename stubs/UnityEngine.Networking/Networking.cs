@@ -28,9 +28,8 @@ namespace UnityEngine.Networking
         public bool isNetworkError => false;
         public bool isHttpError => false;
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
-        public string url { get; private set; }
 
-        public static UnityWebRequest Post(string uri, WWWForm formData) => new UnityWebRequest { url = uri };
+        public static UnityWebRequest Post(string uri, WWWForm formData) => new UnityWebRequest();
 
         /// <summary>The licence server's stand-in: whatever the key, the verification is refused.</summary>
         public UnityWebRequestAsyncOperation SendWebRequest()

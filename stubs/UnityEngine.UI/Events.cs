@@ -6,7 +6,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
     public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     [Serializable]
@@ -14,8 +13,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] protected List<TAction> calls = new List<TAction>();
         public void AddListener(TAction call) => calls.Add(call);
-        public void RemoveListener(TAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
     }
 
     [Serializable]
@@ -28,12 +25,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase<UnityAction<T0>>
     {
         public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase<UnityAction<T0, T1>>
-    {
-        public void Invoke(T0 arg0, T1 arg1) { foreach (var c in calls.ToArray()) c(arg0, arg1); }
     }
 
     [Serializable]

@@ -28,7 +28,7 @@ namespace UnityEngine
         void OnAfterDeserialize();
     }
 
-    [Flags] public enum HideFlags { None = 0, NotEditable = 8 }
+    [Flags] public enum HideFlags { NotEditable = 8 }
 
     public class MissingReferenceException : Exception { }
 

@@ -44,7 +44,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool active = true, prefab, kept;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -133,7 +132,6 @@ namespace UnityEngine
         internal bool awakened, running;
 
         public bool enabled { get => m_Enabled; set { m_Enabled = value; Sync(); } }
-        public bool isActiveAndEnabled => running;
 
         // Awake once the object is first active in the hierarchy, then OnEnable/OnDisable as that changes.
         internal void Sync()
@@ -192,7 +190,6 @@ namespace UnityEngine
         public bool hasChanged { get; set; }
         public Transform parent { get => parentT; set => SetParent(value); }
         public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public Vector3 localPosition { get => m_LocalPosition; set { m_LocalPosition = value; hasChanged = true; } }
