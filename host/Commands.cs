@@ -69,6 +69,7 @@ namespace Host
             var args = words.Length > 3 ? new[] { words[3] } : new string[0];
             var method = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name == path[^1] && m.GetParameters().Length == args.Length);
             if (method == null) { Console.WriteLine($"no method {words[2]} on {words[1]}"); return; }
+            if (method.Name == nameof(ModelState.EnableGumroadProduct)) { Console.WriteLine("refused: EnableGumroadProduct stands behind the licence check"); return; }
             method.Invoke(target, method.GetParameters().Select((p, i) => Parse(args[i], p.ParameterType)).ToArray());
         }
 

@@ -54,9 +54,8 @@ public class GameplayMediator : MonoBehaviour
 		state.onFurnitureStateLevelup 		+= FurnitureUpdated;
 		state.onFurnitureFirstInteract		+= FurnitureFirstInteracted;
 		state.onRoomCompleted				+= RoomCompleted;
-		// Confession is started with Invoke after a delay, so it runs outside the level-up call
-		// that fired the event.
-		state.onRoomCompleteReady			+= (room) => {Invoke(nameof(ActivateConfession), Time.deltaTime);};
+		// Confession starts once the level-up's dialogue has closed.
+		state.onRoomCompleteReady			+= (room) => {StartCoroutine(CoActivateConfession());};
 
 		// Waits one frame before showing the tenant and dialogue.
 		yield return true;
@@ -117,6 +116,12 @@ public class GameplayMediator : MonoBehaviour
 	}
 
 	void ActivateConfession() => Model.State.ActivateRoomConfession(roomInstance);
+
+	IEnumerator CoActivateConfession()
+	{
+		while(uiDialogue.gameObject.activeSelf) yield return true;
+		ActivateConfession();
+	}
 
 	void RoomCompleted(RoomState state)
 	{

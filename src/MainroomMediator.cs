@@ -102,6 +102,7 @@ public class MainroomMediator : MonoBehaviour {
 		uiRoom.groupFurnitureMarkers.SetActive(true);
 		uiRoomTenant.Show(roomInstance);
 		
+		if (this.roomInstance.state.completed) OnRoomCompleted(this.roomInstance.state);
 		// Pending completion is handled after the intro dialogue, so the confession dialogue plays
 		// last.
 		if (this.roomInstance.state.completeReady && !this.roomInstance.state.completed) {

@@ -550,11 +550,16 @@ public class UIDialogue : MonoBehaviour
         yield return StepPortrait(skin.portrait);
     }
 
+    /// <summary>
+    /// The main character's saved skin, or overrideMCSkin when that is set.
+    /// </summary>
+    CharacterDataSkin CurrentMCSkin => overrideMCSkin != null ? overrideMCSkin : Model.State.GetMainCharacterCurrentSkin();
+
     IEnumerator StepSetSkinMC()
     {
-        // Unlike the ifMC checks, this ignores overrideMCSkin and the default skin; a null skin
-        // clears portrait and name.
-        var MCSkin = Model.State.GetMainCharacterCurrentSkin();
+        // Unlike the ifMC checks, this ignores the default skin; a null skin clears portrait and
+        // name.
+        var MCSkin = CurrentMCSkin;
         yield return StepSetSkin(MCSkin);
     }
 
@@ -594,7 +599,7 @@ public class UIDialogue : MonoBehaviour
         // the literal [[MC]] token.
         try
         {
-            name = name.Replace("[[MC]]", Model.State.GetMainCharacterCurrentSkin().fullname);
+            name = name.Replace("[[MC]]", CurrentMCSkin.fullname);
         }catch { }
         SetName(name);
         yield return true;
@@ -604,7 +609,7 @@ public class UIDialogue : MonoBehaviour
     {
         try
         {
-            line = line.Replace("[[MC]]", Model.State.GetMainCharacterCurrentSkin().fullname);
+            line = line.Replace("[[MC]]", CurrentMCSkin.fullname);
         }catch { }
         currentLine = line;
         textDialogue.text = "";
@@ -708,6 +713,7 @@ public class UIDialogue : MonoBehaviour
             audioSourceBG.Source.loop = true;
             yield return true;
         }
+        audioSourceBG.Volume = 1f;
     }
 
     IEnumerator CoStopSoundBg()

@@ -201,6 +201,7 @@ public class UIRoomResources : MonoBehaviour
     {
         // delete all animation piled on.
         StopAllCoroutines();
+        if (!isTutorial) StartCoroutine(CoUpdateRecoveryTimeStamp());
         foreach(Animator anim in heartAnims)
         {
             anim.gameObject.SetActive(false);

@@ -16,6 +16,7 @@ public class DialogueTests
         Assert.NotEqual("Home at last. I'm Alex.", dialogue.textDialogue.text);
         Assert.Equal("bg_room", dialogue.imageBg.sprite.name);
         Assert.True(dialogue.audioSourceBG.Source.isPlaying);
+        Assert.Equal(1f, dialogue.audioSourceBG.Volume);
         Assert.Contains(Engine.Live<AudioSourceWrapper>(), w => w.type == AudioSourceWrapper.Type.VOICE && w.Source.isPlaying);
         var portrait = dialogue.portraitContainer.GetComponentsInChildren<PortraitInstance>().Single();
         Assert.Equal(PortraitInstance.Mood.happy, portrait.CurrentMood);
@@ -41,9 +42,10 @@ public class DialogueTests
     public void TheTestDialoguePlaysWithTheMainCharacterSkinOverridden()
     {
         using var play = new Play(Scenes.TestDialogue);
-        play.Wait(0.5f);
+        play.Wait(0.9f);
+        Assert.Equal("Sam", Play.Get<UIDialogue>().textName.text);
         var lines = play.ReadDialogue(choice: 0);
-        Assert.Equal(new[] { "Home at last. I'm Alex.", "This outfit feels right.", "Let's start with the desk.", "(Someone is moving in next door.)" }, lines);
+        Assert.Equal(new[] { "Home at last. I'm Sam.", "This outfit feels right.", "Let's start with the desk.", "(Someone is moving in next door.)" }, lines);
     }
 
     [Fact]

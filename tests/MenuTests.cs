@@ -105,7 +105,7 @@ public class MenuTests
     {
         using var play = new Play(Scenes.Mainmenu, Play.Tutored);
         play.Wait(0.5f);
-        play.Do("call UIMainmenu FunctionRedeem", "set InputField text SOME-KEY-1234", "call UIGumroadRedeem Confirm");
+        play.Do("call UIMainmenu FunctionRedeem", "set InputField text SOME-KEY-1234", "call UIGumroadRedeem Confirm", "call ModelState EnableGumroadProduct PRODUCT_PERMALINK_PLACEHOLDER");
         play.Wait(1f);
         Assert.False(Model.State.CharacterUnlocked(play.content.bea));
         Assert.Equal("???", Entry(2).textRoomName.text);

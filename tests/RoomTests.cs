@@ -93,7 +93,7 @@ public class RoomTests
     [Fact]
     public void MarkersAndTheInfoPanelShowEachFurniture_ALevelUpSpendsHeartsAndPlaysTheTiersDialogue()
     {
-        using var play = InAnnasRoom(s => { Furniture(s, "fnt_sofa", 0, 10, 1f); Furniture(s, "fnt_lamp", 0, 5, 0.5f); });
+        using var play = InAnnasRoom(s => { s.stamina = 124; s.recoveringTimestamp = DateTime.Now.Ticks + TimeSpan.TicksPerMinute; Furniture(s, "fnt_sofa", 0, 10, 1f); Furniture(s, "fnt_lamp", 0, 5, 0.5f); });
         Assert.Equal(2, Play.Count<UIRoomFurnitureMarker>());
         var (sofa, lamp) = (Play.Get<UIRoomFurnitureMarker>(0), Play.Get<UIRoomFurnitureMarker>(1));
         Assert.Equal(("Sofa", "Lamp", 0.5f), (sofa.textName.text, lamp.textName.text, lamp.fillExp.fillAmount));
@@ -115,6 +115,10 @@ public class RoomTests
         Assert.Equal(0, Play.Count<UIRoomFurnitureInfo>());
         Assert.True(InState(sofa, "Normal"));
         Assert.Equal(new[] { "The sofa looks better." }, play.ReadDialogue());
+        var resources = Play.Get<UIRoomResources>();
+        resources.recoveryTimestamp += 4 * TimeSpan.TicksPerMinute;
+        play.Wait(1f);
+        Assert.StartsWith("04:", resources.textRecoverTime.text);
     }
 
     [Fact]
@@ -153,7 +157,7 @@ public class RoomTests
         play.Do("call UIRoomFurnitureMarker#1 OnSelected", "call UIRoomFurnitureInfo ConfirmUpgrade");
         Assert.True(Play.Get<UIRoom>().btnLove.gameObject.activeSelf);
         play.Wait(0.5f);
-        Assert.Contains("I... I really like you, Alex.", play.ReadDialogue());
+        Assert.Equal(new[] { "The lamp looks better.", "I... I really like you, Alex." }, play.ReadDialogue());
         Assert.True(Model.State.RoomState("room_anna").completed);
         play.Do("call UIRoom OnExit");
         play.Wait(1.5f);

@@ -79,6 +79,9 @@ public class StartTests
         play.Wait(1f);
         Assert.NotEqual(position, runner.avatarPlayer.transform.position);
         Assert.True(Play.Get<UIRoom>().btnBack.gameObject.activeSelf);
+        play.Do("call UIRoom OnExit");
+        play.EnterRoom(0);
+        Assert.Equal((true, false, true), (Play.Get<UIRoom>().btnBack.gameObject.activeSelf, Play.Get<UIRoom>().groupFurnitureMarkers.activeSelf, Play.Get<RoomRunner>().Wandering));
 
         play.Do("call MainroomMediator ReplayTutorial");
         play.Wait(2f);
