@@ -1,8 +1,3 @@
-using System.Linq;
-using Host;
-using UnityEngine;
-using Xunit;
-
 public class DialogueTests
 {
     [Fact]

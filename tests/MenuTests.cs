@@ -1,10 +1,5 @@
-using System;
 using System.IO;
-using System.Linq;
-using Host;
-using UnityEngine;
 using UnityEngine.SceneManagement;
-using Xunit;
 
 public class MenuTests
 {

@@ -1,11 +1,6 @@
 // Test helper: starts the game as the host does, in a fresh save folder, and drives it with the
 // host's own commands.
-using System;
 using System.IO;
-using System.Linq;
-using Host;
-using UnityEngine;
-using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 

@@ -1,9 +1,4 @@
-using System;
-using System.Linq;
-using Host;
-using UnityEngine;
 using UnityEngine.UI;
-using Xunit;
 
 public class RoomTests
 {

@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using Host;
-using UnityEngine;
-using Xunit;
 
 public class SceneComponentTests
 {

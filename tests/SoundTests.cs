@@ -1,8 +1,4 @@
-using System.Linq;
-using Host;
-using UnityEngine;
 using UnityEngine.UI;
-using Xunit;
 
 public class SoundTests
 {
