@@ -11,7 +11,7 @@ public class FileSerializer
 	{
 		var bf = new BinaryFormatter();
 		filePath = Path.Combine(Application.persistentDataPath, filePath);
-		FileStream file = File.Open(filePath, FileMode.OpenOrCreate);
+		FileStream file = File.Open(filePath, FileMode.Create);
 		if (!file.CanWrite)
 			return false;
 		try

@@ -101,6 +101,7 @@ public class ModelState : MonoBehaviour
 			playerState = new PlayerState();
 			playerState.hearts  = rule.startingHearts;
 			playerState.stamina = rule.maxStamina;
+			this.playerState = playerState;
 			this.SaveToFile();
 		}
 

@@ -127,7 +127,7 @@ public class RoomRunner : MonoBehaviour {
 				var targets = this.roomInstance.GetRandomizedFurnitureNodes();
 				// Moves the furniture just used to the end of the order so it is not picked twice
 				// in a row.
-				if (targets[0].furnitureInstance == this.currentFurniture) {
+				if (targets[0].furnitureInstance == current_node.furnitureInstance) {
 					var tmp = targets[0];
 					targets[0] = targets[targets.Count - 1];
 					targets[targets.Count - 1] = tmp;

@@ -10,11 +10,11 @@ public class StartTests
     {
         using (var play = new Play())
         {
-            play.Wait(1.5f);
-            Assert.Equal(Scenes.SelectMC, Scene);
             var saved = FileSerializer.DeserializeFromFile<PlayerState>("save.sav");
             Assert.Equal(play.content.rule.startingHearts, saved.hearts);
             Assert.Equal(play.content.rule.maxStamina, saved.stamina);
+            play.Wait(1.5f);
+            Assert.Equal(Scenes.SelectMC, Scene);
         }
         using (var play = new Play(saved: Play.Tutored))
         {
