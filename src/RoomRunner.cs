@@ -41,7 +41,7 @@ public class RoomRunner : MonoBehaviour {
 		
 		// Subscribes to skin changes only on the first setup, so repeated setups do not add
 		// duplicate handlers.
-		if (this.callbackHooked) {} else {
+		if (!this.callbackHooked) {
 			this.callbackHooked = true;
 			Model.State.onCharacterSkinChange += OnCharacterSkinChange;
 		}

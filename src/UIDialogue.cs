@@ -127,7 +127,7 @@ public class UIDialogue : MonoBehaviour
     {
         ClearPortrait();
 
-        currentPortrait = Instantiate(template, portraitContainer) as PortraitInstance;
+        currentPortrait = Instantiate(template, portraitContainer);
         currentPortrait.transform.localPosition = Vector3.zero;
         // Portrait prefabs are authored at a scale of 1/100 of the UI units, so they are scaled by
         // 100 here.
@@ -614,7 +614,7 @@ public class UIDialogue : MonoBehaviour
         currentLine = line;
         textDialogue.text = "";
         ShowDialogue();
-        yield return CoUpdateCoDialogueText();
+        yield return CoUpdateDialogueText();
     }
 
 
@@ -830,7 +830,7 @@ public class UIDialogue : MonoBehaviour
         }
     }
 
-    IEnumerator CoUpdateCoDialogueText()
+    IEnumerator CoUpdateDialogueText()
     {
         next = false;
         textDialogue.text = "";
