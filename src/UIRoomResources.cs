@@ -119,9 +119,9 @@ public class UIRoomResources : MonoBehaviour
             long diff = recoveryTimestamp - DateTime.Now.Ticks;
             // 00:00 format, display minute and second 
             // time calcualted in ticks
-            string second       = ((diff % 600000000 / 10000000)).ToString("D2");
+            string second       = (diff % TimeSpan.TicksPerMinute / TimeSpan.TicksPerSecond).ToString("D2");
             // Minutes are not wrapped at 60; long waits show minutes above 59.
-            string minute       = (diff/600000000).ToString("D2"); 
+            string minute       = (diff / TimeSpan.TicksPerMinute).ToString("D2"); 
             textRecoverTime.text    = minute + ":"+ second;
         }
     }

@@ -56,9 +56,8 @@ public class UIRoomTenant : MonoBehaviour {
         // The confession log can be played only once the room is completed.
         buttonConfession.interactable = room.state.completed;
         // Each rebuilt furniture entry passes its log dialogue on through this panel.
-        foreach(var instance in baseRoomTenantFurniture.ReInstantiate(room.FurnitureInstances)){
-            var uiItem = (UIRoomTenantFurniture) instance;
-            uiItem.onPlayDialogue += OnPlayDialogue;
+        foreach(UIRoomTenantFurniture instance in baseRoomTenantFurniture.ReInstantiate(room.FurnitureInstances)){
+            instance.onPlayDialogue += OnPlayDialogue;
         }
     }
 

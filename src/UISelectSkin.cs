@@ -24,9 +24,8 @@ public class UISelectSkin : MonoBehaviour
         if(currentSkin == null)
             currentSkin = currentCharacter.defaultSkin;
 
-        foreach(var instance in baseEntry.ReInstantiate(currentCharacter.skins)){
-            var _instance = (UISelectSkinEntry) instance;
-            _instance.onSkinSelected += OnSkinSelected;
+        foreach(UISelectSkinEntry instance in baseEntry.ReInstantiate(currentCharacter.skins)){
+            instance.onSkinSelected += OnSkinSelected;
         }
         // Preselects the current skin so the highlight and preview match it on open.
         OnSkinSelected(currentSkin);
