@@ -30,9 +30,8 @@ public class UIRoomEntry : InstantiableBehaviour<RoomData>
 
     void OnCollectibleUnlocked(CollectibleData data)
     {
-        // The null check comes first because not every collectible unlocks a character; only this
-        // room's character triggers a refresh.
-        if(data.unlockCharacter  && data.unlockCharacter == InstanceData.character)
+        // Only a collectible that unlocks this room's character triggers a refresh.
+        if(data.unlockCharacter && data.targetCharacter == InstanceData.character)
         {
             Setup();
         }
